@@ -1,0 +1,43 @@
+using System.Threading;
+using Xilium.CefGlue;
+
+namespace JalriBex.Browser
+{
+    class CookieSaver
+    {
+        Timer timer;
+
+        private static readonly CookieSaver instance = new CookieSaver();
+
+        public static CookieSaver Instance
+        {
+            get
+            {
+                return instance;
+            }
+        }
+
+
+        protected CookieSaver()
+        {
+            timer = new Timer(Execute, null, Timeout.Infinite, 60000);
+        }
+
+        /**
+            Flushes the cookie store to disk
+        */
+        protected void Execute(object state)
+        {
+            if (!CefCookieManager.GetGlobal(null).FlushStore(null))
+            {
+                Logger.Instance.Error("CookieSaver: can't flush cookies to storage");
+                timer.Dispose();
+            }
+        }
+
+        public void Start()
+        {
+            timer.Change(0, 60000);
+        }
+    }
+}

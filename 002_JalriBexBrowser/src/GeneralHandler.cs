@@ -1,0 +1,214 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using JalriBex.Common;
+
+namespace JalriBex.Browser
+{
+    /* MAIN HANDLER, service-methods*/
+    internal sealed class GeneralHandler
+    {
+        private static System.Text.RegularExpressions.Regex frontUrlRegexp = new System.Text.RegularExpressions.Regex(@"^/[\w]{2}/.+");
+        private static char[] separators = new char[] { ';' };
+
+        /// <summary>
+        /// With inside set, the host must match and the path must also start with a two-character
+        /// segment, e.g. "/en/home" passes and "/home" fails.
+        /// </summary>
+        public static bool isHomeURL(string url, bool inside = false)
+        {
+            bool result = false;
+            Xilium.CefGlue.CefUrlParts theParts;
+
+            // The host is compared case-sensitively and exactly, so a subdomain or a different
+            // letter case is not treated as the home address.
+            result = Xilium.CefGlue.CefRuntime.ParseUrl(url, out theParts) && theParts.Host.Equals("jalribex.example");
+            if (result)
+            {
+                if (inside)
+                    result = frontUrlRegexp.IsMatch(theParts.Path);
+            }
+            return result;
+        }
+
+        public static void setLocalClientFlag(NameValueCollection headers)
+        {
+            headers["X-Panda-Client"] = "standalone";
+        }
+
+        public static void setJsonContentType(NameValueCollection headers)
+        {
+            headers["Content-Type"] = "application/json";
+        }
+
+        public static void setJsonContentType(Xilium.CefGlue.CefRequest request)
+        {
+            NameValueCollection headers = request.GetHeaderMap();
+            GeneralHandler.setJsonContentType(headers);
+            request.SetHeaderMap(headers);
+        }
+
+        public static void setLanguageHeader(NameValueCollection headers, String value)
+        {
+            headers["Accept-Language"] = value;
+        }
+
+        public static bool isAJAXRequest(NameValueCollection headers)
+        {
+            String xheader = headers["X-Requested-With"];
+            return (xheader != null && xheader.Equals("XMLHttpRequest"));
+        }
+
+        public static void setCookie(NameValueCollection headers, string name, string value)
+        {
+            // An empty value leaves the header untouched rather than writing "name=".
+            if (value == "")
+                return;
+            String headerValue = "";
+
+            if (headers["Cookie"] != null)
+            {
+                // This is a substring test, so any existing cookie whose text contains the name,
+                // such as "xname=1", is also dropped below.
+                if (headers["Cookie"].IndexOf(name) != -1)
+                {
+                    // Each kept pair is written back with a trailing ";", so "a=1; b=2" plus c=3
+                    // becomes "a=1; b=2;c=3".
+                    String[] oldValues = headers["Cookie"].Split(separators);
+                    foreach (String value1 in oldValues)
+                    {
+                        if (value1.IndexOf(name) == -1)
+                            headerValue += value1 + ";";
+                    }
+                }
+                else
+                    headerValue = headers["Cookie"] + ";";
+            }
+            headers["Cookie"] = headerValue + String.Format("{0}={1}", name, value);
+        }
+
+        public static void setCookie(Xilium.CefGlue.CefRequest request, string name, string value)
+        {
+            NameValueCollection headers = request.GetHeaderMap();
+            GeneralHandler.setCookie(headers, name, value);
+            request.SetHeaderMap(headers);
+        }
+
+        public static String UrlEncode(String text)
+        {
+            return Uri.EscapeDataString(text);
+        }
+
+        public static String UrlDecode(String text)
+        {
+            // A "+" is turned into a space before unescaping, because EscapeDataString alone would
+            // leave it as a literal plus.
+            text = text.Replace("+", " ");
+            return Uri.UnescapeDataString(text);
+        }
+
+        /// <summary>
+        /// Every request built here carries the standalone client header, and the header map is
+        /// written back since changes to the copy are not applied on their own.
+        /// </summary>
+        public static Xilium.CefGlue.CefRequest createCustomRequest(String url, string method = "GET")
+         {
+            Xilium.CefGlue.CefRequest scriptRequest = Xilium.CefGlue.CefRequest.Create();
+            scriptRequest.Url = url;
+            scriptRequest.Method = method;
+            NameValueCollection headers = scriptRequest.GetHeaderMap();
+            GeneralHandler.setLocalClientFlag(headers);
+            scriptRequest.SetHeaderMap(headers);
+            return scriptRequest;
+       }
+
+        public static Xilium.CefGlue.CefCookie FillDefaults(string name, string value)
+        {
+            // The default cookie lives for eight hours from local now and is visible to script on
+            // every path.
+            return new Xilium.CefGlue.CefCookie()
+            {
+                Creation = DateTime.Now,
+                Domain = "jalribex.example",
+                Expires = DateTime.Now.AddHours(8),
+                HttpOnly = false,
+                Name = name,
+                Path = "/",
+                Secure = false,
+                Value = value
+            };
+        }
+
+        public static Xilium.CefGlue.CefCookie parseCookie(Xilium.CefGlue.CefCookie newCookie, string[] headerValues)
+        {
+            string[] separators1 = new string[] { ";" };
+            string[] separators2 = new string[] { "=" };
+            string[] values;
+            DateTime parsedDateTime;
+
+            foreach (var value in headerValues)
+            {
+                // This is a prefix match, so a header for "sid2" is also parsed when the name is
+                // "sid".
+                if (value.StartsWith(newCookie.Name))
+                {
+                    values = value.Split(separators1, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (var value2 in values)
+                    {
+                        String[] thePair = value2.Trim().Split(separators2, StringSplitOptions.None);
+                        // Attribute names are compared case-sensitively, so "Expires" or
+                        // "HttpOnly" in other casing is ignored.
+                        if (thePair[0] == newCookie.Name)
+                        {
+                            newCookie.Value = thePair[1];
+                        }
+                        else
+                        {
+                            switch (thePair[0])
+                            {
+                                case "expires":
+                                    // An unparsable date keeps the previous expiry.
+                                    if (!DateTime.TryParse(thePair[1], out parsedDateTime))
+                                        continue;
+                                    newCookie.Expires = parsedDateTime;
+                                    break;
+                                case "path":
+                                    newCookie.Path = thePair[1].Trim();
+                                    break;
+                                case "httponly":
+                                    newCookie.HttpOnly = true;
+                                    break;
+                            }
+                        }
+                    }
+                }
+            }
+            return newCookie;
+        }
+
+        /*
+         * @params
+         * str
+         * return
+         * String with escaping double quotes
+         */
+        public static string commandLineEscaping(string str)
+        {
+            if (String.IsNullOrEmpty(str))
+                return str;
+            // Each double quote gets a backslash, and any backslashes before it are doubled, as
+            // Windows argument parsing expects.
+            string result = System.Text.RegularExpressions.Regex.Replace(str, @"(\\*)""", @"$1\$0");
+            // Text containing whitespace is wrapped in quotes, and trailing backslashes are
+            // doubled so they do not escape the closing quote.
+            return System.Text.RegularExpressions.Regex.Replace(result, @"^(.*\s.*?)(\\*)$", "\"$1$2$2\"");
+        }
+
+        public static string appProfile()
+        {
+            return System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\TelnoTro";
+        }
+    }
+}
