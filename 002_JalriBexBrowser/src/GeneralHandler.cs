@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using JalriBex.Common;
 
 namespace JalriBex.Browser
 {

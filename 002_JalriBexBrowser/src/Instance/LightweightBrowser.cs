@@ -8,7 +8,7 @@ namespace JalriBex.Browser.Instance {
 	/// Drives the child-login sequence as a chain of AsyncAction steps on the calling thread. Each
 	/// step's callback sets the next step and signals the wait handle.
 	/// </summary>
-	internal class LightweightBrowser : JalriBex.Browser.Chromium, IMainProgram {
+	internal class LightweightBrowser : Chromium, IMainProgram {
 		/// <summary>
 		/// The step loop waits on the handle in slices of this length, so the limits below are
 		/// counts of slices.
@@ -35,7 +35,7 @@ namespace JalriBex.Browser.Instance {
 		public int Main(JalriBex.Browser.CommandLine cmdLine) {
 			this.browserExitCode = 1;
 			CefSettings settings;
-			JalriBex.Browser.Chromium.Initialization(out settings);
+			Initialization(out settings);
 			JalriBex.Browser.Logger.Instance.Run(JalriBex.Browser.GeneralHandler.appProfile() + @"\panda-messages.log");
 			try {
 				CefRuntime.Load();

@@ -294,3 +294,35 @@ namespace JalriBex.Browser.Instance
         #endregion
     }
 }
+
+namespace JalriBex.Browser.Instance
+{
+    static class Program
+    {
+        /// <summary>
+        /// An error met on the way out of Main; Main writes it to the log.
+        /// </summary>
+        public static string lastError = "";
+
+        [STAThread]
+        static int Main(string[] args)
+        {
+            CommandLine cmdLine = new CommandLine(args);
+            int exitCode = 0;
+
+            if (cmdLine.IsSubprocess)
+            {
+                CefRuntime.Load();
+                exitCode = CefRuntime.ExecuteProcess(new CefMainArgs(args), new WebApplication(cmdLine.StartupMode), IntPtr.Zero);
+            }
+            else if (cmdLine.IsBrowser)
+                exitCode = new Browser().Main(cmdLine);
+            else if (cmdLine.IsCheckBrowser)
+                exitCode = new LightweightBrowser().Main(cmdLine);
+
+            if (lastError.Length > 0)
+                Logger.Instance.Error(lastError);
+            return exitCode;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace JalriBex.Browser.Forms
+{
+    public class SplashForm : Form
+    {
+    }
+}

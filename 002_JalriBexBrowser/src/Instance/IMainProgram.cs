@@ -1,0 +1,7 @@
+namespace JalriBex.Browser.Instance
+{
+    interface IMainProgram
+    {
+        int Main(CommandLine cmdLine);
+    }
+}
