@@ -65,11 +65,11 @@ namespace JalriBex.Consts
         /// </summary>
         public const int    COOKIE_SAVER_TIMEOUT = 1000 * 60; // 60 seconds
 
-        public const string HOME_HOST = "learnhub.example";
-        public const string HOME_URL  = "http://learnhub.example/";
-        public const string HOME_WHITELIST_URL = "http://learnhub.example/white-list";
-        public const string HOME_TOGGLE_VIEW_MODE_URL = "http://learnhub.example/toggle-view-mode";
-        public const string IS_AUTHORIZED_URL = "http://learnhub.example/is-authorized";
+        public const string HOME_HOST = "kids-portal.example";
+        public const string HOME_URL  = "http://kids-portal.example/";
+        public const string HOME_WHITELIST_URL = "http://kids-portal.example/white-list";
+        public const string HOME_TOGGLE_VIEW_MODE_URL = "http://kids-portal.example/toggle-view-mode";
+        public const string IS_AUTHORIZED_URL = "http://kids-portal.example/is-authorized";
 
         /// <summary>
         /// Static and not readonly, so any code can replace or edit this array at run time.

@@ -9,7 +9,7 @@ namespace JalriBex.Browser
     /* MAIN HANDLER, service-methods*/
     internal sealed class GeneralHandler
     {
-        private static System.Text.RegularExpressions.Regex frontUrlRegexp = new System.Text.RegularExpressions.Regex(@"^/[\w]{2}/.+");
+        private static System.Text.RegularExpressions.Regex frontUrlRegexp = new System.Text.RegularExpressions.Regex(@"^/[\w]{2}/.*");
         private static char[] separators = new char[] { ';' };
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace JalriBex.Browser
 
             // The host is compared case-sensitively and exactly, so a subdomain or a different
             // letter case is not treated as the home address.
-            result = Xilium.CefGlue.CefRuntime.ParseUrl(url, out theParts) && theParts.Host.Equals("jalribex.example");
+            result = Xilium.CefGlue.CefRuntime.ParseUrl(url, out theParts) && theParts.Host.Equals(JalriBex.Consts.Misc.HOME_HOST);
             if (result)
             {
                 if (inside)
@@ -130,7 +130,7 @@ namespace JalriBex.Browser
             return new Xilium.CefGlue.CefCookie()
             {
                 Creation = DateTime.Now,
-                Domain = "jalribex.example",
+                Domain = JalriBex.Consts.Misc.HOME_HOST,
                 Expires = DateTime.Now.AddHours(8),
                 HttpOnly = false,
                 Name = name,

@@ -7,11 +7,16 @@ namespace JalriBex.Browser.ChromiumWebClient
     /// </summary>
     sealed class WebApplication : CefApp
     {
-        private readonly bool startupMode;
+        private readonly RenderProcessHandler renderProcessHandler;
 
         public WebApplication(bool startupMode)
         {
-            this.startupMode = startupMode;
+            renderProcessHandler = new RenderProcessHandler(startupMode);
+        }
+
+        protected override CefRenderProcessHandler GetRenderProcessHandler()
+        {
+            return renderProcessHandler;
         }
     }
 }

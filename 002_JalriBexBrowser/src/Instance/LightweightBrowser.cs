@@ -123,7 +123,7 @@ namespace JalriBex.Browser.Instance {
 			public override void doAction() {
 				// A false return means the visit could not start. A true return does not mean the
 				// cookie exists.
-				if(ProgramCookies.ReadCookie("http://portal.example/", "REMEMBERME", authCookieExists) == false) {
+				if(ProgramCookies.ReadCookie(JalriBex.Consts.Misc.HOME_URL, "REMEMBERME", authCookieExists) == false) {
 					this.outer.NextAction = new Failure(this.outer, "Authenticated cookie is not accessible");
 					this.outer.ewh.Set();
 				}
@@ -172,7 +172,7 @@ namespace JalriBex.Browser.Instance {
 			public override void doAction() {
 				// The completion callback is passed as the flush callback, so the sequence ends
 				// only once the cookie has been written out.
-				JalriBex.Browser.CefUtilities.TaskWriteCookie.ExecuteTask("http://portal.example/", GeneralHandler.FillDefaults("X-Is-Child", this.outer.pinCode), (CefSetCookieCallback)null, this.afterFlush);
+				JalriBex.Browser.CefUtilities.TaskWriteCookie.ExecuteTask(JalriBex.Consts.Misc.HOME_URL, GeneralHandler.FillDefaults("X-Is-Child", this.outer.pinCode), (CefSetCookieCallback)null, this.afterFlush);
 			}
 			class AfterFlush: CefCompletionCallback {
 				private LightweightBrowser iouter;
