@@ -1,12 +1,21 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Concurrent;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using JalriBex.Browser.Forms;
+using JalriBex.Browser.CefUtilities;
+using JalriBex.Consts;
+using Xilium.CefGlue;
 using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace JalriBex.Tests
 {
@@ -16,6 +25,29 @@ namespace JalriBex.Tests
     /// </summary>
     static class Harness
     {
+        /// <summary>
+        /// The stand-in reads the user's link clicks from standard input; here they come from Click.
+        /// </summary>
+        private static readonly BlockingCollection<string> clicks = new BlockingCollection<string>();
+
+        private class ClickReader : TextReader
+        {
+            public override string ReadLine()
+            {
+                return clicks.Take();
+            }
+        }
+
+        static Harness()
+        {
+            Console.SetIn(new ClickReader());
+        }
+
+        public static void Click(string url)
+        {
+            clicks.Add(url);
+        }
+
         public static string NewProfileRoot()
         {
             string root = Path.Combine(Path.GetTempPath(), "jalribex-tests", Guid.NewGuid().ToString("N"));
@@ -52,17 +84,57 @@ namespace JalriBex.Tests
         }
 
         /// <summary>
-        /// Browser.Main on its own STA thread; drive gets the open window and must end the run.
+        /// The one thread that runs every window of this process, as the program's main thread
+        /// does: Mono sends Application.Exit from other threads to it.
+        /// </summary>
+        private static readonly BlockingCollection<Action> windowWork = new BlockingCollection<Action>();
+        private static readonly Thread windowThread = startWindowThread();
+
+        private static Thread startWindowThread()
+        {
+            Thread thread = new Thread(() =>
+            {
+                foreach (Action work in windowWork.GetConsumingEnumerable())
+                    work();
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            return thread;
+        }
+
+        /// <summary>
+        /// Browser.Main on the window thread; drive gets the open window and must end the run.
         /// </summary>
         public static int RunBrowser(string[] args, Action<MainForm> drive)
         {
             int exitCode = int.MinValue;
-            Thread thread = new Thread(() => exitCode = new JalriBex.Browser.Instance.Browser().Main(new JalriBex.Browser.CommandLine(args)));
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
+            ManualResetEvent ended = new ManualResetEvent(false);
+            windowWork.Add(() =>
+            {
+                try
+                {
+                    exitCode = new JalriBex.Browser.Instance.Browser().Main(new JalriBex.Browser.CommandLine(args));
+                }
+                finally
+                {
+                    ended.Set();
+                }
+            });
             MainForm form = WaitFor(() => Application.OpenForms.OfType<MainForm>().FirstOrDefault(f => f.IsHandleCreated));
-            drive(form);
-            Assert.True(thread.Join(20000), "The browser did not end");
+            try
+            {
+                drive(form);
+            }
+            catch (Exception)
+            {
+                form.BeginInvoke((Action)form.Close);
+                throw;
+            }
+            finally
+            {
+                Assert.True(ended.WaitOne(20000), "The browser did not end");
+            }
             return exitCode;
         }
 
@@ -73,6 +145,40 @@ namespace JalriBex.Tests
         {
             MethodInfo info = form.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
             return form.Invoke((Func<object>)(() => info.Invoke(form, args)));
+        }
+
+        public static T OnWindow<T>(Form form, Func<T> read)
+        {
+            return (T)form.Invoke(read);
+        }
+
+        /// <summary>
+        /// The value of a cookie for the URL in the profile's cookie store, or null.
+        /// </summary>
+        public static string StoredCookie(string url, string name)
+        {
+            CefRuntime.Initialize(new CefMainArgs(new string[0]), new CefSettings() { CachePath = JalriBex.Browser.Instance.Chromium.cacheDirectory() }, null, IntPtr.Zero);
+            string value = null;
+            ProgramCookies.ReadCookie(url, name, cookie => value = cookie);
+            Thread.Sleep(300);
+            CefRuntime.Shutdown();
+            return value;
+        }
+
+        /// <summary>
+        /// Writes cookies into the profile's store as the program does, as an earlier run left them.
+        /// </summary>
+        public static void StoreCookies(params string[] urlNameValues)
+        {
+            CefRuntime.Initialize(new CefMainArgs(new string[0]), new CefSettings() { CachePath = JalriBex.Browser.Instance.Chromium.cacheDirectory() }, null, IntPtr.Zero);
+            for (int i = 0; i < urlNameValues.Length; i += 3)
+                TaskWriteCookie.ExecuteTask(urlNameValues[i], urlNameValues[i + 1], urlNameValues[i + 2]);
+            CefRuntime.Shutdown();
+        }
+
+        public static int Count(string text, string part)
+        {
+            return System.Text.RegularExpressions.Regex.Matches(text, System.Text.RegularExpressions.Regex.Escape(part)).Count;
         }
 
         public static T Field<T>(object owner, string name)
@@ -94,13 +200,68 @@ namespace JalriBex.Tests
             };
             info.EnvironmentVariables["XDG_DATA_HOME"] = profileRoot;
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            info.EnvironmentVariables["http_proxy"] = proxy ?? "";
+            info.EnvironmentVariables["http_proxy"] = proxy;
             Process process = Process.Start(info);
             process.OutputDataReceived += (s, e) => { };
             process.ErrorDataReceived += (s, e) => { };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             return process;
+        }
+    }
+
+    /// <summary>
+    /// The home-site stand-in on a free port, set as this process's proxy, with the lines it
+    /// printed for the requests it got.
+    /// </summary>
+    public sealed class HomeSite : IDisposable
+    {
+        private readonly Process process;
+        private readonly StringBuilder requests = new StringBuilder();
+
+        public HomeSite()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Proxy = "http://127.0.0.1:" + port;
+            process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HomeSite.exe") + "\" " + port)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            process.OutputDataReceived += (s, e) => { lock (requests) requests.AppendLine(e.Data); };
+            process.BeginOutputReadLine();
+            WebRequest.DefaultWebProxy = new WebProxy(Proxy);
+            Harness.WaitUntil(() =>
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", port).Close();
+                    return true;
+                }
+                catch (SocketException)
+                {
+                    return false;
+                }
+            });
+        }
+
+        public string Proxy { get; private set; }
+
+        public string Requests
+        {
+            get
+            {
+                lock (requests)
+                    return requests.ToString();
+            }
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
         }
     }
 }
