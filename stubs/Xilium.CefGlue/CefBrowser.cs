@@ -7,7 +7,6 @@ using System.IO;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace Xilium.CefGlue
 {
@@ -164,7 +163,6 @@ namespace Xilium.CefGlue
 
     public sealed class CefBrowserHost
     {
-        private const int CreateDelay = 200; // ms
         private static readonly object sync = new object();
         private static bool stdinStarted;
         private static volatile CefBrowser lastBrowser;
@@ -178,8 +176,9 @@ namespace Xilium.CefGlue
         public static void CreateBrowser(CefWindowInfo windowInfo, CefClient client, CefBrowserSettings settings, string url)
         {
             // CEF makes the browser well after this call returns (window, renderer process); the
-            // stand-in waits a little too, so handlers a caller sets right after the call are used.
-            Task.Delay(CreateDelay).ContinueWith(t => CefRuntime.Post(CefThreadId.UI, () =>
+            // stand-in starts only when the calling window thread is done with its current message,
+            // so handlers a caller sets right after the call are used.
+            SendOrPostCallback create = state => CefRuntime.Post(CefThreadId.UI, () =>
             {
                 var browser = new CefBrowser(client, new CefBrowserHost(windowInfo));
                 lastBrowser = browser;
@@ -190,7 +189,11 @@ namespace Xilium.CefGlue
                 if (lifeSpan != null)
                     lifeSpan.RunOnAfterCreated(browser);
                 browser.Navigate(url, CefNavigationType.Other, false);
-            }));
+            });
+            if (SynchronizationContext.Current != null)
+                SynchronizationContext.Current.Post(create, null);
+            else
+                create(null);
             lock (sync)
             {
                 if (stdinStarted)
@@ -256,17 +259,6 @@ namespace Xilium.CefGlue
             this.client = client;
             this.host = host;
             mainFrame = new CefFrame(this);
-        }
-
-        public bool CanGoBack
-        {
-            get
-            {
-                lock (history)
-                {
-                    return history.Count > 1;
-                }
-            }
         }
 
         public CefFrame GetMainFrame()

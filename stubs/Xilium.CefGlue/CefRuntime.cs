@@ -67,11 +67,8 @@ namespace Xilium.CefGlue
 
     public struct CefUrlParts
     {
-        public string Scheme { get; set; }
         public string Host { get; set; }
-        public string Port { get; set; }
         public string Path { get; set; }
-        public string Query { get; set; }
     }
 
     public static class CefRuntime
@@ -142,11 +139,8 @@ namespace Xilium.CefGlue
             Uri uri;
             if (url == null || !Uri.TryCreate(url, UriKind.Absolute, out uri))
                 return false;
-            parts.Scheme = uri.Scheme;
             parts.Host = uri.Host;
-            parts.Port = uri.IsDefaultPort ? "" : uri.Port.ToString();
             parts.Path = uri.AbsolutePath;
-            parts.Query = uri.Query.TrimStart('?');
             return true;
         }
 
