@@ -128,13 +128,13 @@ namespace JalriBex.Tests
             }
             catch (Exception)
             {
-                form.BeginInvoke((Action)form.Close);
+                // Dialogs first, so that the window can close and the next run can start.
+                foreach (Form open in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                    open.BeginInvoke((Action)open.Close);
+                ended.WaitOne(20000);
                 throw;
             }
-            finally
-            {
-                Assert.True(ended.WaitOne(20000), "The browser did not end");
-            }
+            Assert.True(ended.WaitOne(20000), "The browser did not end");
             return exitCode;
         }
 
@@ -171,9 +171,21 @@ namespace JalriBex.Tests
         public static void StoreCookies(params string[] urlNameValues)
         {
             CefRuntime.Initialize(new CefMainArgs(new string[0]), new CefSettings() { CachePath = JalriBex.Browser.Instance.Chromium.cacheDirectory() }, null, IntPtr.Zero);
+            Flushed flushed = new Flushed();
             for (int i = 0; i < urlNameValues.Length; i += 3)
-                TaskWriteCookie.ExecuteTask(urlNameValues[i], urlNameValues[i + 1], urlNameValues[i + 2]);
+                TaskWriteCookie.ExecuteTask(urlNameValues[i], urlNameValues[i + 1], urlNameValues[i + 2], null, i + 3 < urlNameValues.Length ? null : flushed);
+            Assert.True(flushed.Done.WaitOne(5000));
             CefRuntime.Shutdown();
+        }
+
+        private class Flushed : CefCompletionCallback
+        {
+            public readonly ManualResetEvent Done = new ManualResetEvent(false);
+
+            protected override void OnComplete()
+            {
+                Done.Set();
+            }
         }
 
         public static int Count(string text, string part)

@@ -72,7 +72,7 @@ namespace JalriBex.Tests
                 int homeLoads = Harness.Count(site.Requests, "GET http://kids-portal.example/en/");
                 Harness.Click("http://games.example/play");
                 Harness.Click("http://blocked.example/page");
-                Harness.WaitUntil(() => site.Requests.Contains("GET http://blocked.example/page"));
+                Harness.WaitUntil(() => Harness.OnWindow(form, () => form.Text).EndsWith("blocked.example/page"));
                 Harness.OnWindow(form, "btnBack_Click", null, EventArgs.Empty);
                 Harness.WaitUntil(() => Harness.Count(site.Requests, "GET http://games.example/play") == 2);
                 Harness.OnWindow(form, "btHome_Click", null, EventArgs.Empty);
@@ -193,6 +193,7 @@ namespace JalriBex.Tests
                 Process.GetProcessById(int.Parse(browser)).Kill();
                 Assert.True(launcher.WaitForExit(15000));
                 Assert.Equal(128 + 9, launcher.ExitCode);
+                Assert.Single(File.ReadAllLines(Path.Combine(root, "TelnoTro", "panda-messages.log")));
             }
         }
 

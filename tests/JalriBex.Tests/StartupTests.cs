@@ -58,12 +58,13 @@ namespace JalriBex.Tests
         }
 
         [Fact]
-        public void BrowserWindowOpensAndClosingItEndsWithZero()
+        public void BrowserWindowOpensBorderlessAndClosingItEndsWithZero()
         {
             Harness.UseNewProfile();
-            int exitCode = Harness.RunBrowser(new[] { "--panda-browser" }, form =>
+            int exitCode = Harness.RunBrowser(new[] { "--panda-browser", "--no-border" }, form =>
             {
                 Assert.Equal("TelnoTro (beta version)", form.Text);
+                Assert.Equal(FormBorderStyle.None, form.FormBorderStyle);
                 form.Invoke((Action)form.Close);
             });
             Assert.Equal(0, exitCode);
