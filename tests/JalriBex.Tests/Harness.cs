@@ -122,19 +122,23 @@ namespace JalriBex.Tests
                 }
             });
             MainForm form = WaitFor(() => Application.OpenForms.OfType<MainForm>().FirstOrDefault(f => f.IsHandleCreated));
+            bool endedByItself = false;
             try
             {
                 drive(form);
+                endedByItself = ended.WaitOne(20000);
             }
-            catch (Exception)
+            finally
             {
-                // Dialogs first, so that the window can close and the next run can start.
-                foreach (Form open in Application.OpenForms.Cast<Form>().Reverse().ToList())
-                    open.BeginInvoke((Action)open.Close);
-                ended.WaitOne(20000);
-                throw;
+                if (!endedByItself)
+                {
+                    // Dialogs first, so that the window can close and the next run can start.
+                    foreach (Form open in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                        open.BeginInvoke((Action)open.Close);
+                    ended.WaitOne(20000);
+                }
             }
-            Assert.True(ended.WaitOne(20000), "The browser did not end");
+            Assert.True(endedByItself, "The browser did not end");
             return exitCode;
         }
 

@@ -126,7 +126,7 @@ namespace JalriBex.Tests
         private static PINForm OpenPinDialog(MainForm form)
         {
             form.BeginInvoke((Action)(() => Harness.OnWindow(form, "btChangeMode_Click", null, EventArgs.Empty)));
-            PINForm pin = Harness.WaitFor(() => Application.OpenForms.OfType<PINForm>().FirstOrDefault(f => f.IsHandleCreated));
+            PINForm pin = Harness.WaitFor(() => Application.OpenForms.OfType<PINForm>().FirstOrDefault(f => f.IsHandleCreated && f.Visible));
             Assert.True(Application.OpenForms.OfType<OverlayForm>().Any());
             return pin;
         }
