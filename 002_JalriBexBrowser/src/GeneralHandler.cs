@@ -9,7 +9,7 @@ namespace JalriBex.Browser
     /* MAIN HANDLER, service-methods*/
     internal sealed class GeneralHandler
     {
-        private static System.Text.RegularExpressions.Regex frontUrlRegexp = new System.Text.RegularExpressions.Regex(@"^/[\w]{2}/.*");
+        private static System.Text.RegularExpressions.Regex frontUrlRegexp = new System.Text.RegularExpressions.Regex(@"^/[\w]{2}/.+");
         private static char[] separators = new char[] { ';' };
 
         /// <summary>

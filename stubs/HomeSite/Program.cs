@@ -62,7 +62,7 @@ namespace HomeSite
                         tokens[token] = null;
                         response.AppendHeader("Set-Cookie", HttpHeaders.COOKIE_REMEMBEME + "=" + token + "; path=/");
                     }
-                    response.Redirect("http://" + Misc.HOME_HOST + "/en/");
+                    response.Redirect("http://" + Misc.HOME_HOST + "/en/home");
                     break;
                 case "/is-authorized":
                     response.StatusCode = known ? 200 : 401;

@@ -188,7 +188,9 @@ namespace Xilium.CefGlue
                 CefLifeSpanHandler lifeSpan = client == null ? null : client.RunGetLifeSpanHandler();
                 if (lifeSpan != null)
                     lifeSpan.RunOnAfterCreated(browser);
-                browser.Navigate(url, CefNavigationType.Other, false);
+                // With no URL, CEF shows a blank page and starts no navigation.
+                if (!string.IsNullOrEmpty(url))
+                    browser.Navigate(url, CefNavigationType.Other, false);
             });
             if (SynchronizationContext.Current != null)
                 SynchronizationContext.Current.Post(create, null);

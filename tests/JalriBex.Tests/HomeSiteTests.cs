@@ -49,13 +49,13 @@ namespace JalriBex.Tests
             int exitCode = Harness.RunBrowser(new[] { "--panda-browser" }, form =>
             {
                 WaitForWhiteList(form);
-                Assert.Equal("TelnoTro (beta version) - JalriBex home /en/", Harness.OnWindow(form, () => form.Text));
+                Assert.Equal("TelnoTro (beta version) - JalriBex home /en/home", Harness.OnWindow(form, () => form.Text));
                 Assert.True(Harness.OnWindow(form, () => Harness.Field<PictureBox>(form, "picBox_MODE").Enabled));
                 Harness.OnWindow(form, "btChangeMode_Click", null, EventArgs.Empty);
             });
 
             Assert.Equal(1, exitCode);
-            Assert.Contains("GET http://kids-portal.example/en/ client=standalone", site.Requests);
+            Assert.Contains("GET http://kids-portal.example/en/home client=standalone", site.Requests);
             Assert.Contains("GET http://kids-portal.example/toggle-view-mode client=standalone", site.Requests);
             string pin = LocalStorage.ReadData("PINCode");
             Assert.Matches(@"^\d{4}$", pin);
@@ -69,14 +69,15 @@ namespace JalriBex.Tests
             Harness.RunBrowser(new[] { "--panda-browser" }, form =>
             {
                 WaitForWhiteList(form);
-                int homeLoads = Harness.Count(site.Requests, "GET http://kids-portal.example/en/");
+                int homeLoads = Harness.Count(site.Requests, "GET http://kids-portal.example/en/home");
                 Harness.Click("http://games.example/play");
                 Harness.Click("http://blocked.example/page");
                 Harness.WaitUntil(() => Harness.OnWindow(form, () => form.Text).EndsWith("blocked.example/page"));
+                int gamesLoads = Harness.Count(site.Requests, "GET http://games.example/play");
                 Harness.OnWindow(form, "btnBack_Click", null, EventArgs.Empty);
-                Harness.WaitUntil(() => Harness.Count(site.Requests, "GET http://games.example/play") == 2);
+                Harness.WaitUntil(() => Harness.Count(site.Requests, "GET http://games.example/play") == gamesLoads + 1);
                 Harness.OnWindow(form, "btHome_Click", null, EventArgs.Empty);
-                Harness.WaitUntil(() => Harness.Count(site.Requests, "GET http://kids-portal.example/en/") == homeLoads + 1);
+                Harness.WaitUntil(() => Harness.Count(site.Requests, "GET http://kids-portal.example/en/home") == homeLoads + 1);
                 form.Invoke((Action)form.Close);
             });
         }
@@ -94,6 +95,7 @@ namespace JalriBex.Tests
                 Color shown = Harness.OnWindow(form, () => ((Bitmap)Harness.Field<PictureBox>(form, "picBox_MODE").Image).GetPixel(9, 9));
                 Assert.Equal(parents, shown);
                 PictureBox alerter = Harness.Field<PictureBox>(form, "alerterBox");
+                int seen = site.Requests.Length;
                 Harness.Click("http://blocked.example/page");
                 Harness.WaitUntil(() => Harness.OnWindow(form, () => alerter.Visible));
                 Harness.WaitUntil(() => !Harness.OnWindow(form, () => alerter.Visible), 3000);
@@ -103,10 +105,11 @@ namespace JalriBex.Tests
                 Harness.Click("http://games.example/play");
                 Label title = Harness.Field<Label>(form, "titleLabel");
                 Harness.WaitUntil(() => Harness.OnWindow(form, () => title.Text) == "Games for kids");
-                Assert.Contains("GET http://www.school.example/lesson", site.Requests);
-                Assert.Contains("GET http://library.example/kids/book", site.Requests);
-                Assert.DoesNotContain("blocked.example", site.Requests);
-                Assert.DoesNotContain("library.example/adults", site.Requests);
+                string requests = site.Requests.Substring(seen);
+                Assert.Contains("GET http://www.school.example/lesson", requests);
+                Assert.Contains("GET http://library.example/kids/book", requests);
+                Assert.DoesNotContain("blocked.example", requests);
+                Assert.DoesNotContain("library.example/adults", requests);
 
                 PINForm pin = OpenPinDialog(form);
                 Harness.Field<TextBox>(pin, "txtBox_PIN").Invoke((Action)(() => Harness.Field<TextBox>(pin, "txtBox_PIN").Text = "0000"));

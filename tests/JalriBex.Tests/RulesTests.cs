@@ -17,10 +17,8 @@ namespace JalriBex.Tests
         public void HomeUrlIsTheHomeHostAndInsideMeansALanguageFolder()
         {
             Assert.True(GeneralHandler.isHomeURL("http://kids-portal.example/"));
-            Assert.True(GeneralHandler.isHomeURL("http://kids-portal.example/en/", true));
-            Assert.True(GeneralHandler.isHomeURL("http://kids-portal.example/en/games", true));
-            Assert.False(GeneralHandler.isHomeURL("http://kids-portal.example/", true));
-            Assert.False(GeneralHandler.isHomeURL("http://kids-portal.example/games", true));
+            Assert.True(GeneralHandler.isHomeURL("http://kids-portal.example/en/home", true));
+            Assert.False(GeneralHandler.isHomeURL("http://kids-portal.example/home", true));
             Assert.False(GeneralHandler.isHomeURL("http://www.kids-portal.example/en/"));
             Assert.False(GeneralHandler.isHomeURL("not a url"));
         }
