@@ -69,8 +69,8 @@ namespace JalriBex.Browser
 
             if (headers["Cookie"] != null)
             {
-                // This is a substring test, so any existing cookie whose text contains the name,
-                // such as "xname=1", is also dropped below.
+                // Only the pair whose name equals the given name is dropped below; others such as
+                // "xname=1" or "a=name" are kept.
                 if (headers["Cookie"].IndexOf(name) != -1)
                 {
                     // Each kept pair is written back with a trailing ";", so "a=1; b=2" plus c=3
@@ -78,7 +78,7 @@ namespace JalriBex.Browser
                     String[] oldValues = headers["Cookie"].Split(separators);
                     foreach (String value1 in oldValues)
                     {
-                        if (value1.IndexOf(name) == -1)
+                        if (value1.Split('=')[0].Trim() != name)
                             headerValue += value1 + ";";
                     }
                 }
@@ -149,23 +149,23 @@ namespace JalriBex.Browser
 
             foreach (var value in headerValues)
             {
-                // This is a prefix match, so a header for "sid2" is also parsed when the name is
-                // "sid".
-                if (value.StartsWith(newCookie.Name))
+                // The name and its "=" must open the header, so one for "sid2" is not parsed when the
+                // name is "sid".
+                if (value.StartsWith(newCookie.Name + "="))
                 {
                     values = value.Split(separators1, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var value2 in values)
                     {
                         String[] thePair = value2.Trim().Split(separators2, StringSplitOptions.None);
-                        // Attribute names are compared case-sensitively, so "Expires" or
-                        // "HttpOnly" in other casing is ignored.
+                        // Attribute names are compared in any letter case, so "Expires" and
+                        // "HttpOnly" are read too.
                         if (thePair[0] == newCookie.Name)
                         {
                             newCookie.Value = thePair[1];
                         }
                         else
                         {
-                            switch (thePair[0])
+                            switch (thePair[0].ToLowerInvariant())
                             {
                                 case "expires":
                                     // An unparsable date keeps the previous expiry.

@@ -7,7 +7,7 @@ namespace JalriBex.Browser {
 		/// Runs the action on the context after the delay, once.
 		/// </summary>
 		public static void Post(this SynchronizationContext context, TimeSpan delay, Action action) {
-			// Assigned before the callback can run, so the lambda can dispose its own timer.
+			// The timer starts only once it is assigned, so the lambda can dispose its own timer.
 			Timer timer = null;
 			timer = new Timer(state => {
 			                                	timer.Dispose();
@@ -15,7 +15,8 @@ namespace JalriBex.Browser {
 			                                	// action runs on the context's thread, not on the
 			                                	// timer thread.
 			                                	context.Post(state2 => action(), null);
-			                                }, null, delay, TimeSpan.FromMilliseconds(-1d));
+			                                }, null, Timeout.InfiniteTimeSpan, TimeSpan.FromMilliseconds(-1d));
+			timer.Change(delay, TimeSpan.FromMilliseconds(-1d));
 		}
 	}
 }

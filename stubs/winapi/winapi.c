@@ -33,11 +33,34 @@ typedef struct
 } Child;
 
 static char *desktopName;
+/* Handles to the extra desktop are EXTRA_DESKTOP + i for each bit i set here: CreateDesktop and
+ * OpenDesktop give the next free one, and the desktop goes with its last handle. */
+static uint32_t desktopHandles;
 static Child *children;
 static size_t childCount;
 static void *hookProc;
 
 /* Desktops: one default desktop and at most one extra, named one. */
+
+static intptr_t newDesktopHandle(void)
+{
+    int i = 0;
+    while (i < 32 && (desktopHandles >> i & 1))
+    {
+        i++;
+    }
+    if (i == 32)
+    {
+        return 0;
+    }
+    desktopHandles |= 1u << i;
+    return EXTRA_DESKTOP + i;
+}
+
+static int isExtraDesktopHandle(intptr_t desktop)
+{
+    return desktop >= EXTRA_DESKTOP && desktop < EXTRA_DESKTOP + 32 && (desktopHandles >> (desktop - EXTRA_DESKTOP) & 1);
+}
 
 int GetCurrentThreadId(void)
 {
@@ -55,19 +78,23 @@ intptr_t CreateDesktop(const char *name, void *device, void *devmode, int flags,
     {
         return 0;
     }
-    free(desktopName);
-    desktopName = strdup(name);
-    return EXTRA_DESKTOP;
+    if (desktopName == NULL || strcmp(name, desktopName) != 0)
+    {
+        free(desktopName);
+        desktopName = strdup(name);
+        desktopHandles = 0;
+    }
+    return newDesktopHandle();
 }
 
 intptr_t OpenDesktop(const char *name, uint32_t flags, int inherit, uint32_t access)
 {
-    return (desktopName != NULL && name != NULL && strcmp(name, desktopName) == 0) ? EXTRA_DESKTOP : 0;
+    return (desktopName != NULL && name != NULL && strcmp(name, desktopName) == 0) ? newDesktopHandle() : 0;
 }
 
 static int isOpenDesktop(intptr_t desktop)
 {
-    return desktop == DEFAULT_DESKTOP || (desktop == EXTRA_DESKTOP && desktopName != NULL);
+    return desktop == DEFAULT_DESKTOP || isExtraDesktopHandle(desktop);
 }
 
 int SwitchDesktop(intptr_t desktop)
@@ -82,12 +109,16 @@ int SetThreadDesktop(intptr_t desktop)
 
 int CloseDesktop(intptr_t desktop)
 {
-    if (desktop != EXTRA_DESKTOP || desktopName == NULL)
+    if (!isExtraDesktopHandle(desktop))
     {
         return 0;
     }
-    free(desktopName);
-    desktopName = NULL;
+    desktopHandles &= ~(1u << (desktop - EXTRA_DESKTOP));
+    if (desktopHandles == 0)
+    {
+        free(desktopName);
+        desktopName = NULL;
+    }
     return 1;
 }
 
@@ -234,6 +265,20 @@ int GetExitCodeProcess(intptr_t process, intptr_t *exitCode)
         }
         *exitCode = child->code;
         return 1;
+    }
+    return 0;
+}
+
+/* A process handle is closed once: the process runs on, and GetExitCodeProcess no longer knows it. */
+int CloseHandle(intptr_t handle)
+{
+    for (size_t i = 0; i < childCount; i++)
+    {
+        if (children[i].pid == handle)
+        {
+            children[i] = children[--childCount];
+            return 1;
+        }
     }
     return 0;
 }

@@ -36,13 +36,17 @@ namespace JalriBex.Tests
 
             GeneralHandler.setCookie(headers, "REMEMBERME", "");
             Assert.Equal("a=1;REMEMBERME=new", headers["Cookie"]);
+
+            headers["Cookie"] = "a=REMEMBERME; xREMEMBERME=2; REMEMBERME=old";
+            GeneralHandler.setCookie(headers, "REMEMBERME", "new");
+            Assert.Equal("a=REMEMBERME; xREMEMBERME=2;REMEMBERME=new", headers["Cookie"]);
         }
 
         [Fact]
         public void ParseCookieReadsValueExpiryPathAndHttpOnly()
         {
             CefCookie cookie = GeneralHandler.parseCookie(GeneralHandler.FillDefaults("X-Is-Child", ""),
-                new[] { "other=1; path=/x", "X-Is-Child=1234; expires=Wed, 01 Jan 2031 00:00:00 GMT; path=/en; httponly" });
+                new[] { "other=1; path=/x", "X-Is-Child=1234; expires=Wed, 01 Jan 2031 00:00:00 GMT; Path=/en; HttpOnly", "X-Is-Child2=9; path=/y" });
 
             Assert.Equal("1234", cookie.Value);
             Assert.Equal("/en", cookie.Path);

@@ -110,9 +110,8 @@ namespace JalriBex.Browser.Instance {
 				this.outer = outer;
 			}
 			protected void errorHandler(string msg) {
-				this.outer.errorMsg = msg;
-				// The signal wakes the loop so it sees errorMsg straight away instead of waiting
-				// for the timeout.
+				this.outer.NextAction = new Failure(this.outer, msg);
+				// The signal wakes the loop so it runs the Failure step instead of this step again.
 				this.outer.ewh.Set();
 			}
 		}

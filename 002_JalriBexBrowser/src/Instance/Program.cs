@@ -351,11 +351,11 @@ namespace JalriBex.Browser.Instance
                 PandaDesktop.CreateProcess(Application.ExecutablePath, args + " " + CmdSwitch.PANDA_BROWSER + (childMode ? " " + CmdSwitch.CHILD_MODE : ""), true);
                 while (PandaDesktop.BrowserExitCode(out exitCode) && exitCode == PandaDesktop.STILL_ACTIVE)
                     Thread.Sleep(Misc.MAINLOOP_TIMEOUT);
+                PandaDesktop.ResetBrowser();
                 Logger.Instance.Error(ExitMsg.Translate(exitCode));
                 childMode = exitCode == (int)ExitCode.REQUEST_CHILD_MODE;
             } while (exitCode == (int)ExitCode.REQUEST_CHILD_MODE || exitCode == (int)ExitCode.REQUEST_PARENT_MODE);
 
-            PandaDesktop.ResetBrowser();
             PandaDesktop.DisposePandaDesktop();
             return exitCode;
         }

@@ -101,6 +101,9 @@ namespace JalriBex.Browser.WinAPI {
 		[DllImport("kernel32.dll")]
 		private static extern bool GetExitCodeProcess(IntPtr hProcess, out IntPtr lpExitCode);
 
+		[DllImport("kernel32.dll")]
+		private static extern bool CloseHandle(IntPtr hObject);
+
 		public static int CreatePandaDesktop() {
 			// The caller's original desktop is kept so DisposePandaDesktop can switch back to it.
 			initialDesktopHandle = GetThreadDesktop(GetCurrentThreadId());
@@ -118,12 +121,15 @@ namespace JalriBex.Browser.WinAPI {
 			IntPtr hkd = OpenDesktop(desktopName, 0, true, AccessRights);
 			if (hkd == IntPtr.Zero) {
 				CloseDesktop(desktopHandle);
+				desktopHandle = IntPtr.Zero;
 				return 11;
 			}
+			CloseDesktop(hkd);
 
 			if (!SwitchDesktop(desktopHandle)) {
 				// Input stays on the original desktop, so a failure leaves the user there.
 				CloseDesktop(desktopHandle);
+				desktopHandle = IntPtr.Zero;
 				return 12;
 			}
 			return 0;
@@ -143,6 +149,8 @@ namespace JalriBex.Browser.WinAPI {
 			bool isCreated = CreateProcess(fullFileName, "\"" + fullFileName + "\" " + cmdLine, IntPtr.Zero, IntPtr.Zero, true, NORMAL_PRIORITY_CLASS, IntPtr.Zero, null, ref si, ref pi);
 			// Only the process handle is kept. A zero handle marks that no browser is running.
 			browserHandle = (isCreated) ? pi.hProcess : IntPtr.Zero;
+			if (isCreated)
+				CloseHandle(pi.hThread);
 			return isCreated;
 		}
 
@@ -151,6 +159,7 @@ namespace JalriBex.Browser.WinAPI {
 		}
 
 		public static void ResetBrowser() {
+			CloseHandle(browserHandle);
 			browserHandle = IntPtr.Zero;
 		}
 
