@@ -1,5 +1,6 @@
 using System.Threading;
 using Xilium.CefGlue;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser
 {
@@ -20,7 +21,7 @@ namespace JalriBex.Browser
 
         protected CookieSaver()
         {
-            timer = new Timer(Execute, null, Timeout.Infinite, 60000);
+            timer = new Timer(Execute, null, Timeout.Infinite, Misc.COOKIE_SAVER_TIMEOUT);
         }
 
         /**
@@ -37,7 +38,7 @@ namespace JalriBex.Browser
 
         public void Start()
         {
-            timer.Change(0, 60000);
+            timer.Change(0, Misc.COOKIE_SAVER_TIMEOUT);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser
 {
@@ -23,7 +24,7 @@ namespace JalriBex.Browser
 
             // The host is compared case-sensitively and exactly, so a subdomain or a different
             // letter case is not treated as the home address.
-            result = Xilium.CefGlue.CefRuntime.ParseUrl(url, out theParts) && theParts.Host.Equals(JalriBex.Consts.Misc.HOME_HOST);
+            result = Xilium.CefGlue.CefRuntime.ParseUrl(url, out theParts) && theParts.Host.Equals(Misc.HOME_HOST);
             if (result)
             {
                 if (inside)
@@ -34,12 +35,12 @@ namespace JalriBex.Browser
 
         public static void setLocalClientFlag(NameValueCollection headers)
         {
-            headers["X-Panda-Client"] = "standalone";
+            headers[HttpHeaders.HEADER_CLIENT] = HttpHeaders.VALUE_CLIENT_STANDALONE;
         }
 
         public static void setJsonContentType(NameValueCollection headers)
         {
-            headers["Content-Type"] = "application/json";
+            headers[HttpHeaders.HEADER_CONTENT_TYPE] = HttpHeaders.VALUE_CONTENT_JSON;
         }
 
         public static void setJsonContentType(Xilium.CefGlue.CefRequest request)
@@ -51,13 +52,13 @@ namespace JalriBex.Browser
 
         public static void setLanguageHeader(NameValueCollection headers, String value)
         {
-            headers["Accept-Language"] = value;
+            headers[HttpHeaders.HEADER_ACCEPT_LANGUAGE] = value;
         }
 
         public static bool isAJAXRequest(NameValueCollection headers)
         {
-            String xheader = headers["X-Requested-With"];
-            return (xheader != null && xheader.Equals("XMLHttpRequest"));
+            String xheader = headers[HttpHeaders.HEADER_REQUESTED_WITH];
+            return (xheader != null && xheader.Equals(HttpHeaders.HEADER_AJAX_VALUE));
         }
 
         public static void setCookie(NameValueCollection headers, string name, string value)
@@ -67,15 +68,15 @@ namespace JalriBex.Browser
                 return;
             String headerValue = "";
 
-            if (headers["Cookie"] != null)
+            if (headers[HttpHeaders.HEADER_COOKIE] != null)
             {
                 // Only the pair whose name equals the given name is dropped below; others such as
                 // "xname=1" or "a=name" are kept.
-                if (headers["Cookie"].IndexOf(name) != -1)
+                if (headers[HttpHeaders.HEADER_COOKIE].IndexOf(name) != -1)
                 {
                     // Each kept pair is written back with a trailing ";", so "a=1; b=2" plus c=3
                     // becomes "a=1; b=2;c=3".
-                    String[] oldValues = headers["Cookie"].Split(separators);
+                    String[] oldValues = headers[HttpHeaders.HEADER_COOKIE].Split(separators);
                     foreach (String value1 in oldValues)
                     {
                         if (value1.Split('=')[0].Trim() != name)
@@ -83,9 +84,9 @@ namespace JalriBex.Browser
                     }
                 }
                 else
-                    headerValue = headers["Cookie"] + ";";
+                    headerValue = headers[HttpHeaders.HEADER_COOKIE] + ";";
             }
-            headers["Cookie"] = headerValue + String.Format("{0}={1}", name, value);
+            headers[HttpHeaders.HEADER_COOKIE] = headerValue + String.Format("{0}={1}", name, value);
         }
 
         public static void setCookie(Xilium.CefGlue.CefRequest request, string name, string value)
@@ -112,7 +113,7 @@ namespace JalriBex.Browser
         /// Every request built here carries the standalone client header, and the header map is
         /// written back since changes to the copy are not applied on their own.
         /// </summary>
-        public static Xilium.CefGlue.CefRequest createCustomRequest(String url, string method = "GET")
+        public static Xilium.CefGlue.CefRequest createCustomRequest(String url, string method = HttpMethod.GET)
          {
             Xilium.CefGlue.CefRequest scriptRequest = Xilium.CefGlue.CefRequest.Create();
             scriptRequest.Url = url;
@@ -130,7 +131,7 @@ namespace JalriBex.Browser
             return new Xilium.CefGlue.CefCookie()
             {
                 Creation = DateTime.Now,
-                Domain = JalriBex.Consts.Misc.HOME_HOST,
+                Domain = Misc.HOME_HOST,
                 Expires = DateTime.Now.AddHours(8),
                 HttpOnly = false,
                 Name = name,
@@ -167,16 +168,16 @@ namespace JalriBex.Browser
                         {
                             switch (thePair[0].ToLowerInvariant())
                             {
-                                case "expires":
+                                case CookieParam.EXPIRES:
                                     // An unparsable date keeps the previous expiry.
                                     if (!DateTime.TryParse(thePair[1], out parsedDateTime))
                                         continue;
                                     newCookie.Expires = parsedDateTime;
                                     break;
-                                case "path":
+                                case CookieParam.PATH:
                                     newCookie.Path = thePair[1].Trim();
                                     break;
-                                case "httponly":
+                                case CookieParam.HTTPONLY:
                                     newCookie.HttpOnly = true;
                                     break;
                             }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser.CefUtilities
 {
@@ -19,7 +20,7 @@ namespace JalriBex.Browser.CefUtilities
 
         public PandaChannel()
         {
-            channel = new MemoryStream(4096);
+            channel = new MemoryStream(Misc.READ_BUFFER_SIZE);
             reader = new StreamReader(channel, Encoding.UTF8);
         }
 

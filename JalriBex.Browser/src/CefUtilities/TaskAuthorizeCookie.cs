@@ -1,5 +1,6 @@
 using System;
 using Xilium.CefGlue;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser.CefUtilities
 {
@@ -32,8 +33,8 @@ namespace JalriBex.Browser.CefUtilities
 
         protected override void Execute()
         {
-            CefRequest req = GeneralHandler.createCustomRequest("http://kids-portal.example/is-authorized", "HEAD");
-            GeneralHandler.setCookie(req, "REMEMBERME", authCookie);
+            CefRequest req = GeneralHandler.createCustomRequest(Misc.IS_AUTHORIZED_URL, HttpMethod.HEAD);
+            GeneralHandler.setCookie(req, HttpHeaders.COOKIE_REMEMBEME, authCookie);
             URLRequestClient cln = new URLRequestClient();
             cln.Callback = validationRequestCompleted;
             try {

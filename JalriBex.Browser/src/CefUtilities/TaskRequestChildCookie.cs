@@ -1,6 +1,7 @@
 using System;
 using Xilium.CefGlue;
 using Newtonsoft.Json;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser.CefUtilities
 {
@@ -47,8 +48,8 @@ namespace JalriBex.Browser.CefUtilities
 
         protected override void Execute()
         {
-            CefRequest req = GeneralHandler.createCustomRequest("http://kids-portal.example/toggle-view-mode", "GET");
-            GeneralHandler.setCookie(req, "REMEMBERME", authCookie);
+            CefRequest req = GeneralHandler.createCustomRequest(Misc.HOME_TOGGLE_VIEW_MODE_URL, HttpMethod.GET);
+            GeneralHandler.setCookie(req, HttpHeaders.COOKIE_REMEMBEME, authCookie);
             pandaChannel = new PandaChannel();
 
             URLRequestClient cln = new URLRequestClient();
@@ -73,9 +74,9 @@ namespace JalriBex.Browser.CefUtilities
                         throw new Exception("No cookies");
 
                     PinCode json = JsonConvert.DeserializeObject<PinCode>(msg);
-                    CefCookie cookie = GeneralHandler.FillDefaults("X-Is-Child", json.pinCode);
+                    CefCookie cookie = GeneralHandler.FillDefaults(HttpHeaders.COOKIE_CHILD, json.pinCode);
                     completeCallback.PINcode = json.pinCode;
-                    TaskWriteCookie.ExecuteTask("http://kids-portal.example/", cookie, null, completeCallback);
+                    TaskWriteCookie.ExecuteTask(Misc.HOME_URL, cookie, null, completeCallback);
                 }
                 catch (Exception ex)
                 {

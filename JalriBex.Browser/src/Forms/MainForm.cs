@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using JalriBex.Browser.Instance;
 using JalriBex.Browser;
 using JalriBex.Browser.Properties;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser.Forms
 {
@@ -24,7 +25,7 @@ namespace JalriBex.Browser.Forms
             Text = "";
             // Overrides the designer's 75 ms, so the blocked warning stays up about 1.2 s until
             // the first tick hides it.
-            timerBlocked.Interval = 1200;
+            timerBlocked.Interval = Misc.POPUP_TIMEOUT;
             titleLabel.ForeColor = Color.FromArgb(72,73,74);
 
             // Fixed for the form's lifetime; the mode button only raises events and never flips

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using JalriBex.Browser.Properties;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser.Forms
 {
@@ -17,7 +18,7 @@ namespace JalriBex.Browser.Forms
             InitializeComponent();
 
             // Runs after InitializeComponent, so this 1200 ms replaces the designer's 1700 ms.
-            timerLabel.Interval = 1200;
+            timerLabel.Interval = Misc.POPUP_TIMEOUT;
             labelCaption.BackColor =  Color.FromArgb(238, 237, 223);
             labelCaption.ForeColor = Color.FromArgb(146, 145, 130);
             labelWrong.BackColor = labelCaption.BackColor;
@@ -45,7 +46,7 @@ namespace JalriBex.Browser.Forms
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            string pinCode = LocalStorage.ReadData("PINCode");
+            string pinCode = LocalStorage.ReadData(Consts.LocalStorage.PIN_CODE);
 
             // If no PIN is stored, pinCode is null and CompareTo returns a positive value, so no
             // entry matches.

@@ -77,7 +77,7 @@ namespace JalriBex.Browser.Instance
         {
             if (targetUrl.Length > 0)
             {
-                CefProcessMessage cpm = CefProcessMessage.Create("url_msg");
+                CefProcessMessage cpm = CefProcessMessage.Create(ChromiumMessage.MSG_URL);
                 cpm.Arguments.SetString(0, targetUrl);
                 webClient.SendMessageToRenderer(cpm);
             }
@@ -138,9 +138,9 @@ namespace JalriBex.Browser.Instance
         #region Additional methods
         private void callWhiteList()
         {
-            ProgramCookies.ReadCookie("http://kids-portal.example/", "REMEMBERME", (cookie) =>
+            ProgramCookies.ReadCookie(Misc.HOME_URL, HttpHeaders.COOKIE_REMEMBEME, (cookie) =>
             {
-                CefProcessMessage cpm = CefProcessMessage.Create("request_finish_msg");
+                CefProcessMessage cpm = CefProcessMessage.Create(ChromiumMessage.MSG_REQUEST_FINISH);
                 cpm.Arguments.SetString(0, cookie);
                 webClient.SendMessageToRenderer(cpm);
             });
@@ -148,7 +148,7 @@ namespace JalriBex.Browser.Instance
 
         private void requestForChildMode()
         {
-            ProgramCookies.ReadCookie("http://kids-portal.example/", "REMEMBERME", (cookie) =>
+            ProgramCookies.ReadCookie(Misc.HOME_URL, HttpHeaders.COOKIE_REMEMBEME, (cookie) =>
             {
                 TaskRequestChildCookie.ExecuteTask(cookie, (pinCode) =>
                 {
@@ -162,21 +162,21 @@ namespace JalriBex.Browser.Instance
 
         private void toggleBrowserState(string pinCode)
         {
-            LocalStorage.SaveData("PINCode", pinCode);
-            browserExitCode = 1;
+            LocalStorage.SaveData(Consts.LocalStorage.PIN_CODE, pinCode);
+            browserExitCode = (int)ExitCode.REQUEST_CHILD_MODE;
             Application.Exit();
         }
 
         private void toggleFailed(string msg)
         {
             Logger.Instance.Error(msg);
-            browserExitCode = -1;
+            browserExitCode = (int)ExitCode.TROUBLE;
             Application.Exit();
         }
 
         private void requestForParentMode()
         {
-            browserExitCode = 2;
+            browserExitCode = (int)ExitCode.REQUEST_PARENT_MODE;
             Application.Exit();
         }
         #endregion
@@ -199,7 +199,7 @@ namespace JalriBex.Browser.Instance
 
         private void webClient_StartupState(CefBrowser browser, CefProcessMessage message)
         {
-            CefProcessMessage cpm = CefProcessMessage.Create("startup_mode");
+            CefProcessMessage cpm = CefProcessMessage.Create(ChromiumMessage.MSG_STARTUP_MODE);
             cpm.Arguments.SetBool(0, cmdLine.isChildMode);
             webClient.SendMessageToRenderer(cpm);
         }
@@ -211,8 +211,8 @@ namespace JalriBex.Browser.Instance
 
         private void requstForHomePage()
         {
-            CefProcessMessage cpm = CefProcessMessage.Create("url_msg");
-            cpm.Arguments.SetString(0, "http://kids-portal.example/");
+            CefProcessMessage cpm = CefProcessMessage.Create(ChromiumMessage.MSG_URL);
+            cpm.Arguments.SetString(0, Misc.HOME_URL);
             webClient.SendMessageToRenderer(cpm);
         }
         #endregion
@@ -220,22 +220,22 @@ namespace JalriBex.Browser.Instance
         #region CLR's Main
         public int Main(CommandLine cmdLine)
         {
-            browserExitCode = 0;
-            startupURL = "http://kids-portal.example/";
+            browserExitCode = (int)ExitCode.OK;
+            startupURL = Misc.HOME_URL;
             CefSettings settings;
             Initialization(out settings);
             this.cmdLine = cmdLine;
 
             if (cmdLine.isChildMode)
             {
-                startupURL = LocalStorage.ReadData("intermediateURL");
+                startupURL = LocalStorage.ReadData(Consts.LocalStorage.INTER_URL);
                 if (startupURL == "")
-                    startupURL = "http://kids-portal.example/";
+                    startupURL = Misc.HOME_URL;
             }
             else
             {
-                LocalStorage.CleanData("authCookie");
-                LocalStorage.CleanData("intermediateURL");
+                LocalStorage.CleanData(Consts.LocalStorage.AUTH_COOKIE);
+                LocalStorage.CleanData(Consts.LocalStorage.INTER_URL);
             }
 
 
@@ -248,7 +248,7 @@ namespace JalriBex.Browser.Instance
             catch (Exception ex)
             {
                 Program.lastError = ex.Message;
-                return -1;
+                return (int)ExitCode.TROUBLE;
             }
 
             CefMainArgs mainArgs = new CefMainArgs(cmdLine.ToCmdKeys(true));
@@ -262,7 +262,7 @@ namespace JalriBex.Browser.Instance
 
             if (!cmdLine.isChildMode)
             {
-                TaskDeleteCookie.ExecuteTask("http://kids-portal.example/", "X-Is-Child");
+                TaskDeleteCookie.ExecuteTask(Misc.HOME_URL, HttpHeaders.COOKIE_CHILD);
 
                 // clean cookies for adult users
                 if (cmdLine.NeedRemoveAllCookie)

@@ -1,5 +1,6 @@
 using System;
 using Xilium.CefGlue;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser.Instance
 {
@@ -11,7 +12,7 @@ namespace JalriBex.Browser.Instance
             {
                 MultiThreadedMessageLoop = true,
                 SingleProcess = false,
-                UserAgent = "Mozilla/5.0 Chromium/43.0.2357.45 Firefox/38.0",
+                UserAgent = HttpHeaders.VALUE_USER_AGENT,
                 NoSandbox = true,
                 LogSeverity = CefLogSeverity.Error,
                 LogFile = Environment.CurrentDirectory + "\\log\\panda-blink.log",

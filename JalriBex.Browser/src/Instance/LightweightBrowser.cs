@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Xilium.CefGlue;
 using JalriBex.Browser.CefUtilities;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser.Instance {
 	/// <summary>
@@ -33,7 +34,7 @@ namespace JalriBex.Browser.Instance {
 		private string pinCode;
 		
 		public int Main(JalriBex.Browser.CommandLine cmdLine) {
-			this.browserExitCode = 1;
+			this.browserExitCode = (int)ExitCode.REQUEST_CHILD_MODE;
 			CefSettings settings;
 			Initialization(out settings);
 			JalriBex.Browser.Logger.Instance.Run(JalriBex.Browser.GeneralHandler.appProfile() + @"\panda-messages.log");
@@ -41,7 +42,7 @@ namespace JalriBex.Browser.Instance {
 				CefRuntime.Load();
 			} catch (Exception ex) {
 				Program.lastError = ex.Message;
-				return -1;
+				return (int)ExitCode.TROUBLE;
 			}
 			var mainArgs = new CefMainArgs(cmdLine.ToCmdKeys(true));
 			// With a single-threaded message loop, CEF work runs only when Idle pumps it. The loop
@@ -88,8 +89,8 @@ namespace JalriBex.Browser.Instance {
 				Logger.Instance.Error(ex.Message);
 				// Only the default value 1 is replaced, so a code set elsewhere on the object is
 				// kept.
-				if(this.browserExitCode == 1) {
-					this.browserExitCode = -1;
+				if(this.browserExitCode == (int)ExitCode.REQUEST_CHILD_MODE) {
+					this.browserExitCode = (int)ExitCode.TROUBLE;
 				}
 			} finally {
 				// Shutdown runs on every path out of the loop, including a failed step and a
@@ -122,7 +123,7 @@ namespace JalriBex.Browser.Instance {
 			public override void doAction() {
 				// A false return means the visit could not start. A true return does not mean the
 				// cookie exists.
-				if(ProgramCookies.ReadCookie(JalriBex.Consts.Misc.HOME_URL, "REMEMBERME", authCookieExists) == false) {
+				if(ProgramCookies.ReadCookie(Misc.HOME_URL, HttpHeaders.COOKIE_REMEMBEME, authCookieExists) == false) {
 					this.outer.NextAction = new Failure(this.outer, "Authenticated cookie is not accessible");
 					this.outer.ewh.Set();
 				}
@@ -171,7 +172,7 @@ namespace JalriBex.Browser.Instance {
 			public override void doAction() {
 				// The completion callback is passed as the flush callback, so the sequence ends
 				// only once the cookie has been written out.
-				JalriBex.Browser.CefUtilities.TaskWriteCookie.ExecuteTask(JalriBex.Consts.Misc.HOME_URL, GeneralHandler.FillDefaults("X-Is-Child", this.outer.pinCode), (CefSetCookieCallback)null, this.afterFlush);
+				JalriBex.Browser.CefUtilities.TaskWriteCookie.ExecuteTask(Misc.HOME_URL, GeneralHandler.FillDefaults(HttpHeaders.COOKIE_CHILD, this.outer.pinCode), (CefSetCookieCallback)null, this.afterFlush);
 			}
 			class AfterFlush: CefCompletionCallback {
 				private LightweightBrowser iouter;

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using JalriBex.Consts;
 
 namespace JalriBex.Browser.WinAPI {
 	/// <summary>
@@ -108,21 +109,19 @@ namespace JalriBex.Browser.WinAPI {
 			// The caller's original desktop is kept so DisposePandaDesktop can switch back to it.
 			initialDesktopHandle = GetThreadDesktop(GetCurrentThreadId());
 			if (initialDesktopHandle == IntPtr.Zero) {
-				// Return codes: 0 success, 13 no current desktop, 10 create failed, 11 open
-				// failed, 12 switch failed.
-				return 13;
+				return (int)ExitCode.FAILURE_NO_INIT_DESKTOP;
 			}
 
 			desktopHandle = CreateDesktop(desktopName, IntPtr.Zero, IntPtr.Zero, 0, AccessRights, IntPtr.Zero);
 			if (desktopHandle == IntPtr.Zero) {
-				return 10;
+				return (int)ExitCode.FAILURE_DESKTOP_CREATION;
 			}
 
 			IntPtr hkd = OpenDesktop(desktopName, 0, true, AccessRights);
 			if (hkd == IntPtr.Zero) {
 				CloseDesktop(desktopHandle);
 				desktopHandle = IntPtr.Zero;
-				return 11;
+				return (int)ExitCode.FAILURE_DESKTOP_OPENING;
 			}
 			CloseDesktop(hkd);
 
@@ -130,9 +129,9 @@ namespace JalriBex.Browser.WinAPI {
 				// Input stays on the original desktop, so a failure leaves the user there.
 				CloseDesktop(desktopHandle);
 				desktopHandle = IntPtr.Zero;
-				return 12;
+				return (int)ExitCode.FAILURE_DESKTOP_SWITCHING;
 			}
-			return 0;
+			return (int)ExitCode.OK;
 		}
 
 		public static bool CreateProcess(string fullFileName, string cmdLine, bool usePandaDesktop) {
