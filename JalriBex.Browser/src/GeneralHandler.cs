@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Xilium.CefGlue;
 using JalriBex.Consts;
 
 namespace JalriBex.Browser
@@ -10,7 +12,7 @@ namespace JalriBex.Browser
     /* MAIN HANDLER, service-methods*/
     internal sealed class GeneralHandler
     {
-        private static System.Text.RegularExpressions.Regex frontUrlRegexp = new System.Text.RegularExpressions.Regex(@"^/[\w]{2}/.+");
+        private static Regex frontUrlRegexp = new Regex(@"^/[\w]{2}/.+");
         private static char[] separators = new char[] { ';' };
 
         /// <summary>
@@ -20,11 +22,11 @@ namespace JalriBex.Browser
         public static bool isHomeURL(string url, bool inside = false)
         {
             bool result = false;
-            Xilium.CefGlue.CefUrlParts theParts;
+            CefUrlParts theParts;
 
             // The host is compared case-sensitively and exactly, so a subdomain or a different
             // letter case is not treated as the home address.
-            result = Xilium.CefGlue.CefRuntime.ParseUrl(url, out theParts) && theParts.Host.Equals(Misc.HOME_HOST);
+            result = CefRuntime.ParseUrl(url, out theParts) && theParts.Host.Equals(Misc.HOME_HOST);
             if (result)
             {
                 if (inside)
@@ -43,7 +45,7 @@ namespace JalriBex.Browser
             headers[HttpHeaders.HEADER_CONTENT_TYPE] = HttpHeaders.VALUE_CONTENT_JSON;
         }
 
-        public static void setJsonContentType(Xilium.CefGlue.CefRequest request)
+        public static void setJsonContentType(CefRequest request)
         {
             NameValueCollection headers = request.GetHeaderMap();
             GeneralHandler.setJsonContentType(headers);
@@ -89,7 +91,7 @@ namespace JalriBex.Browser
             headers[HttpHeaders.HEADER_COOKIE] = headerValue + String.Format("{0}={1}", name, value);
         }
 
-        public static void setCookie(Xilium.CefGlue.CefRequest request, string name, string value)
+        public static void setCookie(CefRequest request, string name, string value)
         {
             NameValueCollection headers = request.GetHeaderMap();
             GeneralHandler.setCookie(headers, name, value);
@@ -113,9 +115,9 @@ namespace JalriBex.Browser
         /// Every request built here carries the standalone client header, and the header map is
         /// written back since changes to the copy are not applied on their own.
         /// </summary>
-        public static Xilium.CefGlue.CefRequest createCustomRequest(String url, string method = HttpMethod.GET)
+        public static CefRequest createCustomRequest(String url, string method = HttpMethod.GET)
          {
-            Xilium.CefGlue.CefRequest scriptRequest = Xilium.CefGlue.CefRequest.Create();
+            CefRequest scriptRequest = CefRequest.Create();
             scriptRequest.Url = url;
             scriptRequest.Method = method;
             NameValueCollection headers = scriptRequest.GetHeaderMap();
@@ -124,11 +126,11 @@ namespace JalriBex.Browser
             return scriptRequest;
        }
 
-        public static Xilium.CefGlue.CefCookie FillDefaults(string name, string value)
+        public static CefCookie FillDefaults(string name, string value)
         {
             // The default cookie lives for eight hours from local now and is visible to script on
             // every path.
-            return new Xilium.CefGlue.CefCookie()
+            return new CefCookie()
             {
                 Creation = DateTime.Now,
                 Domain = Misc.HOME_HOST,
@@ -141,7 +143,7 @@ namespace JalriBex.Browser
             };
         }
 
-        public static Xilium.CefGlue.CefCookie parseCookie(Xilium.CefGlue.CefCookie newCookie, string[] headerValues)
+        public static CefCookie parseCookie(CefCookie newCookie, string[] headerValues)
         {
             string[] separators1 = new string[] { ";" };
             string[] separators2 = new string[] { "=" };
@@ -200,15 +202,15 @@ namespace JalriBex.Browser
                 return str;
             // Each double quote gets a backslash, and any backslashes before it are doubled, as
             // Windows argument parsing expects.
-            string result = System.Text.RegularExpressions.Regex.Replace(str, @"(\\*)""", @"$1\$0");
+            string result = Regex.Replace(str, @"(\\*)""", @"$1\$0");
             // Text containing whitespace is wrapped in quotes, and trailing backslashes are
             // doubled so they do not escape the closing quote.
-            return System.Text.RegularExpressions.Regex.Replace(result, @"^(.*\s.*?)(\\*)$", "\"$1$2$2\"");
+            return Regex.Replace(result, @"^(.*\s.*?)(\\*)$", "\"$1$2$2\"");
         }
 
         public static string appProfile()
         {
-            return System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\TelnoTro";
+            return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\TelnoTro";
         }
     }
 }

@@ -11,12 +11,12 @@ namespace JalriBex.Browser {
 			Timer timer = null;
 			timer = new Timer(state => {
 			                                	timer.Dispose();
-			                                	// The period of -1 ms turns off repeating. The
+			                                	// The infinite period turns off repeating. The
 			                                	// action runs on the context's thread, not on the
 			                                	// timer thread.
 			                                	context.Post(state2 => action(), null);
-			                                }, null, Timeout.InfiniteTimeSpan, TimeSpan.FromMilliseconds(-1d));
-			timer.Change(delay, TimeSpan.FromMilliseconds(-1d));
+			                                }, null, Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
+			timer.Change(delay, Timeout.InfiniteTimeSpan);
 		}
 	}
 }

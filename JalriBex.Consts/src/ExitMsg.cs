@@ -9,12 +9,12 @@ namespace JalriBex.Consts
     public class ExitMsg
     {
         /// <summary>
-        /// Enum.ToObject never throws on an undefined value, so an int with no ExitCode member
+        /// The cast never fails on an undefined value, so an int with no ExitCode member
         /// falls through the switch and yields an empty string.
         /// </summary>
         public static string Translate(int code)
         {
-            return ExitMsg.Translate((ExitCode)Enum.ToObject(typeof(ExitCode), code));
+            return ExitMsg.Translate((ExitCode)code);
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace JalriBex.Browser.CefUtilities
             URLRequestClient cln = new URLRequestClient();
             cln.Callback = validationRequestCompleted;
             try {
-                CefUrlRequest httpReq = CefUrlRequest.Create(req, cln, null);
+                CefUrlRequest.Create(req, cln, null);
             } catch (ArgumentNullException ex) {
                 Error(ex.Message);
             }

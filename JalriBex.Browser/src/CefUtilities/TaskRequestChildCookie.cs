@@ -58,7 +58,7 @@ namespace JalriBex.Browser.CefUtilities
             cln.Reset();
 
             try {
-                CefUrlRequest httpReq = CefUrlRequest.Create(req, cln, null);
+                CefUrlRequest.Create(req, cln, null);
             } catch (ArgumentNullException ex) {
                 error(ex.Message);
             }

@@ -92,16 +92,12 @@ namespace JalriBex.Browser.Instance
         private CefReturnValue usedRH_BeforeResourceLoad(CefBrowser browser, CefFrame frame, CefRequest request, CefRequestCallback callback)
         {
             System.Collections.Specialized.NameValueCollection headers = request.GetHeaderMap();
-            bool cookieFlag = false;
 
             if (GeneralHandler.isHomeURL(request.Url, false))
             {
                 GeneralHandler.setLocalClientFlag(headers);
-                cookieFlag = true;
-            }
-
-            if (cookieFlag)
                 request.SetHeaderMap(headers);
+            }
 
             return CefReturnValue.Continue;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 using Xilium.CefGlue;
 using JalriBex.Browser.CefUtilities;
@@ -26,18 +27,18 @@ namespace JalriBex.Browser.Instance {
 		private const int TICK_READ_COOKIE = 20;
 		
 		private string errorMsg = "";
-		private System.Threading.EventWaitHandle ewh;
+		private EventWaitHandle ewh;
 		
 		private AsyncAction NextAction;
 		private int browserExitCode;
 		private string authCookie;
 		private string pinCode;
 		
-		public int Main(JalriBex.Browser.CommandLine cmdLine) {
+		public int Main(CommandLine cmdLine) {
 			this.browserExitCode = (int)ExitCode.REQUEST_CHILD_MODE;
 			CefSettings settings;
 			Initialization(out settings);
-			JalriBex.Browser.Logger.Instance.Run(JalriBex.Browser.GeneralHandler.appProfile() + @"\panda-messages.log");
+			Logger.Instance.Run(GeneralHandler.appProfile() + @"\panda-messages.log");
 			try {
 				CefRuntime.Load();
 			} catch (Exception ex) {
@@ -49,7 +50,7 @@ namespace JalriBex.Browser.Instance {
 			// below also blocks on WaitOne, so CEF callbacks arrive only when a message loop is
 			// pumping.
 			CefRuntime.Initialize(mainArgs, settings, null, IntPtr.Zero);
-			if (settings.MultiThreadedMessageLoop == false) {
+			if (!settings.MultiThreadedMessageLoop) {
 				Application.Idle += (sender, e) => CefRuntime.DoMessageLoopWork();
 			}
 
@@ -57,7 +58,7 @@ namespace JalriBex.Browser.Instance {
 				// The handle starts signalled, so the first WaitOne returns at once and
 				// ReadAuthCookie runs without a delay. AutoReset lets each Set release exactly one
 				// step.
-				ewh = new System.Threading.EventWaitHandle(true, System.Threading.EventResetMode.AutoReset);
+				ewh = new EventWaitHandle(true, EventResetMode.AutoReset);
 				NextAction = new ReadAuthCookie(this);
 				int tick = 0;
 				do {
@@ -67,7 +68,7 @@ namespace JalriBex.Browser.Instance {
 						throw new Exception(errorMsg);
 					}
 					tick ++;
-					if(ewh.WaitOne(WAIT_INTERVAL) == true) {
+					if(ewh.WaitOne(WAIT_INTERVAL)) {
 						// Any signal restarts the idle timeout, so only the time spent in one step
 						// counts against TICK_LIMIT.
 						tick = 0;
@@ -77,7 +78,7 @@ namespace JalriBex.Browser.Instance {
 							break;
 						}
 						NextAction.doAction();
-					} else if(tick >= TICK_READ_COOKIE && typeof(ReadAuthCookie).IsInstanceOfType(NextAction) == true) {
+					} else if(tick >= TICK_READ_COOKIE && NextAction is ReadAuthCookie) {
 						NextAction = new Failure(this, "Waiting tick's limit is reached");
 						ewh.Set();
 					}
@@ -123,7 +124,7 @@ namespace JalriBex.Browser.Instance {
 			public override void doAction() {
 				// A false return means the visit could not start. A true return does not mean the
 				// cookie exists.
-				if(ProgramCookies.ReadCookie(Misc.HOME_URL, HttpHeaders.COOKIE_REMEMBEME, authCookieExists) == false) {
+				if(!ProgramCookies.ReadCookie(Misc.HOME_URL, HttpHeaders.COOKIE_REMEMBEME, authCookieExists)) {
 					this.outer.NextAction = new Failure(this.outer, "Authenticated cookie is not accessible");
 					this.outer.ewh.Set();
 				}
@@ -139,7 +140,7 @@ namespace JalriBex.Browser.Instance {
 			public CheckAuthCookie(LightweightBrowser outer): base(outer) {
 			}
 			public override void doAction() {
-				JalriBex.Browser.CefUtilities.TaskAuthorizeCookie.ExecuteTask(this.outer.authCookie, authCookieValid, authCookieInvalid, errorHandler);
+				TaskAuthorizeCookie.ExecuteTask(this.outer.authCookie, authCookieValid, authCookieInvalid, errorHandler);
 			}
 			private void authCookieValid() {
 				this.outer.NextAction = new GetPINCode(this.outer);
@@ -155,7 +156,7 @@ namespace JalriBex.Browser.Instance {
 			public GetPINCode(LightweightBrowser outer): base(outer) {
 			}
 			public override void doAction() {
-				JalriBex.Browser.CefUtilities.TaskRequestChildCookie.ExecuteTask(this.outer.authCookie, processPIN, errorHandler);
+				TaskRequestChildCookie.ExecuteTask(this.outer.authCookie, processPIN, errorHandler);
 			}
 			private void processPIN(string pinCode) {
 				this.outer.pinCode = pinCode;
@@ -172,16 +173,16 @@ namespace JalriBex.Browser.Instance {
 			public override void doAction() {
 				// The completion callback is passed as the flush callback, so the sequence ends
 				// only once the cookie has been written out.
-				JalriBex.Browser.CefUtilities.TaskWriteCookie.ExecuteTask(Misc.HOME_URL, GeneralHandler.FillDefaults(HttpHeaders.COOKIE_CHILD, this.outer.pinCode), (CefSetCookieCallback)null, this.afterFlush);
+				TaskWriteCookie.ExecuteTask(Misc.HOME_URL, GeneralHandler.FillDefaults(HttpHeaders.COOKIE_CHILD, this.outer.pinCode), null, this.afterFlush);
 			}
 			class AfterFlush: CefCompletionCallback {
-				private LightweightBrowser iouter;
-				public AfterFlush(LightweightBrowser iouter) {
-					this.iouter = iouter;
+				private LightweightBrowser outer;
+				public AfterFlush(LightweightBrowser outer) {
+					this.outer = outer;
 				}
 				protected override void OnComplete() {
-					this.iouter.NextAction = null;
-					this.iouter.ewh.Set();
+					this.outer.NextAction = null;
+					this.outer.ewh.Set();
 				}
 			}
 		}
