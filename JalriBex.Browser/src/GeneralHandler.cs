@@ -78,11 +78,11 @@ namespace JalriBex.Browser
                 {
                     // Each kept pair is written back with a trailing ";", so "a=1; b=2" plus c=3
                     // becomes "a=1; b=2;c=3".
-                    String[] oldValues = headers[HttpHeaders.HEADER_COOKIE].Split(separators);
-                    foreach (String value1 in oldValues)
+                    String[] oldPairs = headers[HttpHeaders.HEADER_COOKIE].Split(separators);
+                    foreach (String oldPair in oldPairs)
                     {
-                        if (value1.Split('=')[0].Trim() != name)
-                            headerValue += value1 + ";";
+                        if (oldPair.Split('=')[0].Trim() != name)
+                            headerValue += oldPair + ";";
                     }
                 }
                 else
@@ -145,21 +145,21 @@ namespace JalriBex.Browser
 
         public static CefCookie parseCookie(CefCookie newCookie, string[] headerValues)
         {
-            string[] separators1 = new string[] { ";" };
-            string[] separators2 = new string[] { "=" };
-            string[] values;
+            string[] attributeSeparators = new string[] { ";" };
+            string[] pairSeparators = new string[] { "=" };
+            string[] attributes;
             DateTime parsedDateTime;
 
-            foreach (var value in headerValues)
+            foreach (var headerValue in headerValues)
             {
                 // The name and its "=" must open the header, so one for "sid2" is not parsed when the
                 // name is "sid".
-                if (value.StartsWith(newCookie.Name + "="))
+                if (headerValue.StartsWith(newCookie.Name + "="))
                 {
-                    values = value.Split(separators1, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (var value2 in values)
+                    attributes = headerValue.Split(attributeSeparators, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (var attribute in attributes)
                     {
-                        String[] thePair = value2.Trim().Split(separators2, StringSplitOptions.None);
+                        String[] thePair = attribute.Trim().Split(pairSeparators, StringSplitOptions.None);
                         // Attribute names are compared in any letter case, so "Expires" and
                         // "HttpOnly" are read too.
                         if (thePair[0] == newCookie.Name)
