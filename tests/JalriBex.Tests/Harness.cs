@@ -118,6 +118,9 @@ namespace JalriBex.Tests
                 }
                 finally
                 {
+                    // Mono posts the quit of an Application.Exit called on another thread to this
+                    // thread; one that comes after the window has closed would end the next run.
+                    Application.DoEvents();
                     ended.Set();
                 }
             });

@@ -14,7 +14,7 @@ using LocalStorage = JalriBex.Browser.LocalStorage;
 namespace JalriBex.Tests
 {
     /// <summary>
-    /// Issues [B] and [C]: the browser with the home site, the mode switch both ways, the check
+    /// The browser with the home site, the mode switch both ways, the check
     /// browser and the launcher.
     /// </summary>
     [Collection("Program")]

@@ -8,7 +8,7 @@ using Xunit;
 namespace JalriBex.Tests
 {
     /// <summary>
-    /// Issue [A]: the program's switches, its log and local storage, and the browser window.
+    /// The program's switches, its log and local storage, and the browser window.
     /// </summary>
     [Collection("Program")]
     public class StartupTests
