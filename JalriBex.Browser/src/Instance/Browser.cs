@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Specialized;
 using System.Windows.Forms;
 using Xilium.CefGlue;
 using JalriBex.Consts;
@@ -91,7 +92,7 @@ namespace JalriBex.Browser.Instance
 
         private CefReturnValue usedRH_BeforeResourceLoad(CefBrowser browser, CefFrame frame, CefRequest request, CefRequestCallback callback)
         {
-            System.Collections.Specialized.NameValueCollection headers = request.GetHeaderMap();
+            NameValueCollection headers = request.GetHeaderMap();
 
             if (GeneralHandler.isHomeURL(request.Url, false))
             {
